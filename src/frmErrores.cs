@@ -36,10 +36,10 @@ namespace CheckFWHash
 
             switch (cbErrorType.SelectedIndex)
             {
-                // Shows every status other than Ok, including optional missing files that case 2
+                // Shows every status other than OK, including optional missing files that case 2
                 // hides.
                 case 0: //Todos 
-                    result = GlobalVars.FileList.FindAll(f => f.Status != FundeWebFile.HashStatus.Ok);
+                    result = GlobalVars.FileList.FindAll(f => f.Status != FundeWebFile.HashStatus.OK);
                     break;
                 case 1: //Desconocidos
                     result = GlobalVars.FileList.FindAll(f => f.Status == FundeWebFile.HashStatus.No_FundeWeb);
