@@ -15,7 +15,7 @@ namespace CheckFWHash
         public static string SendMessage(string message)
         {
             string result = string.Empty;
-            string url = "https://chat.servicio.example/hooks/WEBHOOK_ID/WEBHOOK_TOKEN";
+            string url = System.Configuration.ConfigurationManager.AppSettings["UrlChat"];
             string avatar = "https://cdn0.iconfinder.com/data/icons/shift-free/32/Error-64.png";
             string channel = "veldadex-checkfdw";
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
