@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Oracle.ManagedDataAccess.Client;
+using Oracle.ManagedDataAccess.Types;
 using System.Data;
+using System.Globalization;
 
 namespace CheckFWHash
 {
@@ -155,7 +157,7 @@ namespace CheckFWHash
                     InsProj.Parameters.Add(new OracleParameter("proyecto", projVers.Key));
                     InsProj.Parameters.Add(new OracleParameter("version", projVers.Value));
                     InsProj.Parameters.Add(new OracleParameter("usuario", CurrentData["PC_USUARIO"]));
-                    InsProj.Parameters.Add(new OracleParameter("fecha", Convert.ToString(ParDate.Value)));
+                    InsProj.Parameters.Add(new OracleParameter("fecha", ((OracleTimeStamp)ParDate.Value).Value.ToString("MM/dd/yyyy HH:mm:ss.ffffff", CultureInfo.InvariantCulture)));
                     InsProj.ExecuteNonQuery();
                 }
             }

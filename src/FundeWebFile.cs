@@ -152,11 +152,13 @@ namespace CheckFWHash
             {
                 try
                 {
-                    FileStream FichHash = File.OpenRead(Path);
-                    FichHash.Position = 0;
-                    Salida = CalcHash.ComputeHash(FichHash);
-                    SalidaString = PrintByteArray(Salida);
-                    FichHash.Close();
+                    using (FileStream FichHash = File.OpenRead(Path))
+                    {
+                        FichHash.Position = 0;
+                        Salida = CalcHash.ComputeHash(FichHash);
+                        SalidaString = PrintByteArray(Salida);
+                        FichHash.Close();
+                    }
                 }
                 catch (Exception)
                 {

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.IO;
+using System.Web;
 using System.Collections.Specialized;
 using static System.Collections.Specialized.BitVector32;
 namespace CheckFWHash
@@ -23,8 +24,9 @@ namespace CheckFWHash
             httpWebRequest.ContentType = "application/json";
            
             // "\\n" puts a literal backslash-n into the JSON text, which the JSON parser reads as
-            // a newline. The triple backticks wrap the report in a code block.
-            string mensaje = "```\\nERROR - Usuario: " + PCData.Instance().UserName + "\\n" + message + "```\\n";
+            // a newline. The user name and the message are escaped for a JSON string. The triple
+            // backticks wrap the report in a code block.
+            string mensaje = "```\\nERROR - Usuario: " + HttpUtility.JavaScriptStringEncode(PCData.Instance().UserName) + "\\n" + HttpUtility.JavaScriptStringEncode(message) + "```\\n";
 
             // An empty IP is taken to mean there is no connection, so nothing is sent and an empty
             // string is returned.

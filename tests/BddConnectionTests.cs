@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Win32;
 using Npgsql;
@@ -46,7 +47,16 @@ namespace CheckFWHash.Tests
             WritePom(workspace, "nominas", "2.0.0");
             TestData.Load(inst, site, workspace);
 
-            Assert.Equal("Información enviada correctamente a la Base de Datos.", BddConnection.SendDataToDB());
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("sv-SE"); // dates as 2026-12-14 10:00:00
+            try
+            {
+                Assert.Equal("Información enviada correctamente a la Base de Datos.", BddConnection.SendDataToDB());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(1, Scalar("SELECT COUNT(*) FROM FUNDEWEB.CHK_LOG WHERE PC_USUARIO = :u AND FW_REGLAS LIKE '%Nombre: Regla-Prueba%' AND CHK_ERRORES LIKE '%falta.txt%' AND FDW_VERSION = '2.1.3'"));
             Assert.Equal(2, Scalar("SELECT COUNT(*) FROM FUNDEWEB.CHK_PROYECTOS WHERE USUARIO = :u"));
 

@@ -16,7 +16,7 @@ namespace CheckFWHash.Tests
             listener.Start();
             try
             {
-                Task<string> send = Task.Run(() => ObvoLio.SendMessage("ORA-12541: sin listener"));
+                Task<string> send = Task.Run(() => ObvoLio.SendMessage("ORA-12541: sin listener en \"C:\\oracle\"\nreintentar"));
                 Task<HttpListenerContext> received = listener.GetContextAsync();
                 Assert.Same(received, await Task.WhenAny(received, Task.Delay(20000)));
                 HttpListenerContext context = await received;
@@ -29,7 +29,7 @@ namespace CheckFWHash.Tests
 
                 Assert.Equal("{\"success\":true}", await send);
                 Assert.Equal("POST", context.Request.HttpMethod);
-                Assert.Contains("ERROR - Usuario: " + PCData.Instance().UserName + "\nORA-12541: sin listener", (string)json["text"]);
+                Assert.Contains("ERROR - Usuario: " + PCData.Instance().UserName + "\nORA-12541: sin listener en \"C:\\oracle\"\nreintentar", (string)json["text"]);
             }
             finally
             {

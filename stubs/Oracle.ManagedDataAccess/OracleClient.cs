@@ -10,6 +10,19 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Npgsql;
 using NpgsqlTypes;
+using Oracle.ManagedDataAccess.Types;
+
+namespace Oracle.ManagedDataAccess.Types
+{
+    // A returned TIMESTAMP. As text it takes the client's date format, here the current culture's.
+    public struct OracleTimeStamp
+    {
+        public OracleTimeStamp(DateTime value) { Value = value; }
+
+        public DateTime Value { get; }
+        public override string ToString() { return Value.ToString(CultureInfo.CurrentCulture); }
+    }
+}
 
 namespace Oracle.ManagedDataAccess.Client
 {
@@ -71,7 +84,7 @@ namespace Oracle.ManagedDataAccess.Client
                     {
                         object value = reader.GetValue(i);
                         outputs[i].Value = outputs[i].OracleDbType == OracleDbType.TimeStamp
-                            ? ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss.ffffff", CultureInfo.InvariantCulture)
+                            ? new OracleTimeStamp((DateTime)value)
                             : value;
                     }
                     return reader.RecordsAffected;
