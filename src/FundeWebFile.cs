@@ -157,7 +157,6 @@ namespace CheckFWHash
                         FichHash.Position = 0;
                         Salida = CalcHash.ComputeHash(FichHash);
                         SalidaString = PrintByteArray(Salida);
-                        FichHash.Close();
                     }
                 }
                 catch (Exception)
