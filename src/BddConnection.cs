@@ -101,7 +101,7 @@ namespace CheckFWHash
                 catch (Exception ex)
                 {
                     Funciones.WriteToLog("Ha habido un error conectando a la Base de Datos: " + ex.Message, false);
-                    ObvoLio.SendMessage(ex.Message.Replace('"','\''));
+                    ChatWebhook.SendMessage(ex.Message.Replace('"','\''));
                 }
             }
             // Runs after the using block so that pooled physical connections are dropped too, not

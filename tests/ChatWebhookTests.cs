@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CheckFWHash.Tests
 {
-    public class ObvoLioTests
+    public class ChatWebhookTests
     {
         [Fact]
         public async Task SendMessagePostsJsonAndReturnsTheAnswer()
@@ -16,7 +16,7 @@ namespace CheckFWHash.Tests
             listener.Start();
             try
             {
-                Task<string> send = Task.Run(() => ObvoLio.SendMessage("ORA-12541: sin listener en \"C:\\oracle\"\nreintentar"));
+                Task<string> send = Task.Run(() => ChatWebhook.SendMessage("ORA-12541: sin listener en \"C:\\oracle\"\nreintentar"));
                 Task<HttpListenerContext> received = listener.GetContextAsync();
                 Assert.Same(received, await Task.WhenAny(received, Task.Delay(20000)));
                 HttpListenerContext context = await received;

@@ -11,7 +11,7 @@ namespace CheckFWHash
     /// Posts an error report to the team chat webhook. Returns the response body, or an empty
     /// string when there is no connection or the request fails.
     /// </summary>
-    public static class ObvoLio
+    public static class ChatWebhook
     {
         public static string SendMessage(string message)
         {
