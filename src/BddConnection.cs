@@ -171,7 +171,7 @@ namespace CheckFWHash
         /// </summary>
         private static bool ExistsRow(OracleConnection conn, out string salida)
         {
-            bool salida2 = false;
+            bool sameData = false;
             salida = null;
             // ROWNUM is applied before ORDER BY at the same query level, so the sort happens in
             // the subquery and the outer filter takes the newest row.
@@ -204,20 +204,20 @@ namespace CheckFWHash
                                     // Column names come back as Oracle reports them. They must
                                     // equal CurrentData keys, or CompareData throws
                                     // KeyNotFoundException.
-                                    QueryData.Add(result.GetName(i), result.IsDBNull(i) ? "" : result.GetValue(i).ToString());
+                                    QueryData.Add(name, value);
                                 }
                                 else
                                 {
                                     salida = value;
                                 }
                             }
-                            salida2 = CompareData();
+                            sameData = CompareData();
                         }
                     }
                     result.Close();
                 }
             }
-            return salida2;
+            return sameData;
         }
         
         /// <summary>
@@ -312,7 +312,6 @@ namespace CheckFWHash
         {
             get
             {
-                _ = string.Empty;
                 System.Text.StringBuilder r = new System.Text.StringBuilder();
                 foreach(var l in GlobalVars.LogLines)
                 {

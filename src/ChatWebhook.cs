@@ -1,10 +1,6 @@
 using System.Net;
-using System.Net.Mail;
-using System.Net.Mime;
 using System.IO;
 using System.Web;
-using System.Collections.Specialized;
-using static System.Collections.Specialized.BitVector32;
 namespace CheckFWHash
 {
     /// <summary>
