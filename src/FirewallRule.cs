@@ -128,8 +128,7 @@ namespace CheckFWHash
                 {
                     // A missing or non-numeric protocol makes int.Parse throw, giving null so the
                     // line is left out; a number not in the enum still prints as its digits.
-                    Protocols _protocol = (Protocols)int.Parse(Protocol);
-                    return _protocol.ToString();
+                    return ((Protocols)int.Parse(Protocol)).ToString();
                 }
                 catch (Exception) { return null; }
             }

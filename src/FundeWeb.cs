@@ -44,8 +44,8 @@ namespace CheckFWHash
                 string pom = Path.Combine(proyecto, "pom.xml");
                 if (File.Exists(pom))
                 {
-                    XElement version2 = XDocument.Load(pom).Root.Elements().FirstOrDefault(e => e.Name.LocalName == "version");
-                    ProjectVersions.Add(Path.GetFileName(proyecto), version2?.Value ?? "");
+                    XElement pomVersion = XDocument.Load(pom).Root.Elements().FirstOrDefault(e => e.Name.LocalName == "version");
+                    ProjectVersions.Add(Path.GetFileName(proyecto), pomVersion?.Value ?? "");
                 }
             }
         }

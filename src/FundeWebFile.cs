@@ -147,7 +147,6 @@ namespace CheckFWHash
         {
             MD5 CalcHash = MD5.Create();
             string SalidaString = string.Empty;
-            byte[] Salida;
             for (int i = 0; i < 5 && string.IsNullOrEmpty(SalidaString); i++)
             {
                 try
@@ -155,8 +154,7 @@ namespace CheckFWHash
                     using (FileStream FichHash = File.OpenRead(Path))
                     {
                         FichHash.Position = 0;
-                        Salida = CalcHash.ComputeHash(FichHash);
-                        SalidaString = PrintByteArray(Salida);
+                        SalidaString = PrintByteArray(CalcHash.ComputeHash(FichHash));
                     }
                 }
                 catch (Exception)
