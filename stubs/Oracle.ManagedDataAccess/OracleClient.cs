@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Npgsql;
@@ -14,13 +13,12 @@ using Oracle.ManagedDataAccess.Types;
 
 namespace Oracle.ManagedDataAccess.Types
 {
-    // A returned TIMESTAMP. As text it takes the client's date format, here the current culture's.
+    // A returned TIMESTAMP; BddConnection reads its Value.
     public struct OracleTimeStamp
     {
         public OracleTimeStamp(DateTime value) { Value = value; }
 
         public DateTime Value { get; }
-        public override string ToString() { return Value.ToString(CultureInfo.CurrentCulture); }
     }
 }
 
